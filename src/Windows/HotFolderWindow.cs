@@ -1,0 +1,28 @@
+using System;
+using System.Windows;
+using HotFolder.ErrorHandling;
+
+namespace HotFolder.Windows
+{
+    public class HotFolderWindow : Window
+    {
+        /// <summary>
+        /// Failures while opening help are shown in a dialog instead of propagating to the caller.
+        /// </summary>
+        protected void ShowHelp()
+        {
+            var helpWindow = new Help();
+            try
+            {
+                helpWindow.Show();
+            }
+            catch (Exception ex)
+            {
+                var errorInterpreter = new ErrorCodeInterpreter(TranslationUtil.Instance);
+                var message = errorInterpreter.InterpretErrorsInException(ex);
+                var messageDialog = new MessageDialog(message, false);
+                messageDialog.ShowDialog();
+            }
+        }
+    }
+}
