@@ -58,8 +58,8 @@ namespace HotFolder {
 		}
 
 		private bool HasSameFolderError(string hotFolderPath, string destinationFolderPath) {
-			// An empty hot folder path is skipped because GetFullPath would throw on it.
-			if (hotFolderPath.Equals("")) {
+			// Empty paths are skipped because GetFullPath would throw on them.
+			if (hotFolderPath.Equals("") || destinationFolderPath.Equals("")) {
 				return false;
 			}
 			// Full paths make relative and absolute forms of the same folder compare equal; the

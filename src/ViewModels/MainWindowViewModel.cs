@@ -8,6 +8,7 @@ using HotFolder.Annotations;
 using HotFolder.ErrorHandling;
 using HotFolder.Factories;
 using HotFolder.Settings;
+using JetBrains.Annotations;
 using NLog;
 
 namespace HotFolder.ViewModels

@@ -235,7 +235,7 @@ namespace HotFolder.ViewModels
             // Unused values are blanked before validation and storing, so both see "" for a
             // disabled printer or reject folder.
             ClearUnusedSettings();
-            var validator = new ErrorHandling.Validator(Directory);
+            var validator = new Validator(Directory);
             validator.ValidateHotFolderList(HotFolderList);
 
             // The list holds the same HotFolderConfig instances as the view, not copies.
