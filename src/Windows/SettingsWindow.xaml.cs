@@ -1,7 +1,9 @@
+using System;
 using System.IO;
 using System.Windows;
 using System.Windows.Input;
 using HotFolder.ErrorHandling;
+using HotFolder.Settings;
 using HotFolder.ViewModels;
 
 namespace HotFolder.Windows
@@ -56,72 +58,38 @@ namespace HotFolder.Windows
 
 		private void BrowseHotFolderPathButton_OnClick(object sender, RoutedEventArgs e)
 		{
-			var config = _viewModel.GetCurrentItem();
-			if (config == null)
-			{
-				return;
-			}
-			var path = BrowseForFolder(config.HotFolderPath);
-			if (path != null)
-			{
-				config.HotFolderPath = path;
-				RefreshCurrentItem();
-			}
+			BrowseForFolder(config => config.HotFolderPath, (config, path) => config.HotFolderPath = path);
 		}
 
 		private void BrowseDestinationPathButton_OnClick(object sender, RoutedEventArgs e)
 		{
-			var config = _viewModel.GetCurrentItem();
-			if (config == null)
-			{
-				return;
-			}
-			var path = BrowseForFolder(config.DestinationPath);
-			if (path != null)
-			{
-				config.DestinationPath = path;
-				RefreshCurrentItem();
-			}
+			BrowseForFolder(config => config.DestinationPath, (config, path) => config.DestinationPath = path);
 		}
 
 		private void BrowseUnprintablePathButton_OnClick(object sender, RoutedEventArgs e)
 		{
+			BrowseForFolder(config => config.UnprintableFilesPath, (config, path) => config.UnprintableFilesPath = path);
+		}
+
+		/// <summary>
+		/// Sets the folder chosen for the current item. HotFolderConfig raises no change events, so
+		/// the view is refreshed to make the bindings read it again; the current item is kept.
+		/// </summary>
+		private void BrowseForFolder(Func<HotFolderConfig, string> getPath, Action<HotFolderConfig, string> setPath)
+		{
 			var config = _viewModel.GetCurrentItem();
 			if (config == null)
 			{
 				return;
 			}
-			var path = BrowseForFolder(config.UnprintableFilesPath);
-			if (path != null)
+			using (var dialog = new System.Windows.Forms.FolderBrowserDialog { SelectedPath = getPath(config) })
 			{
-				config.UnprintableFilesPath = path;
-				RefreshCurrentItem();
-			}
-		}
-
-		/// <summary>
-		/// Returns the chosen folder, or null when the dialog was cancelled.
-		/// </summary>
-		private string BrowseForFolder(string currentPath)
-		{
-			using (var dialog = new System.Windows.Forms.FolderBrowserDialog())
-			{
-				dialog.SelectedPath = currentPath;
 				if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
-					return dialog.SelectedPath;
+					setPath(config, dialog.SelectedPath);
+					_viewModel.HotFolderListView.Refresh();
 				}
 			}
-			return null;
-		}
-
-		/// <summary>
-		/// HotFolderConfig raises no change events, so after code has changed the current item the
-		/// view is refreshed to make the bindings read it again. The current item is kept.
-		/// </summary>
-		private void RefreshCurrentItem()
-		{
-			_viewModel.HotFolderListView.Refresh();
 		}
 
 		private void RefreshButton_OnClick(object sender, RoutedEventArgs e)

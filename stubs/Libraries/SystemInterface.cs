@@ -1,6 +1,5 @@
 // Stand-in for the SystemInterface wrapper library (not served by NuGet here): the interfaces over
 // System.IO and the registry that HotFolder calls, with only the members it uses.
-using System;
 using System.IO;
 
 namespace SystemInterface.IO
@@ -55,7 +54,7 @@ namespace SystemInterface.Microsoft.Win32
         object GetValue(string keyName, string valueName, object defaultValue);
     }
 
-    public interface IRegistryKey : IDisposable
+    public interface IRegistryKey
     {
         IRegistryKey OpenSubKey(string name, bool writable);
         void SetValue(string name, object value);

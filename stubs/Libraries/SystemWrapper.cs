@@ -168,11 +168,6 @@ namespace SystemWrapper.Microsoft.Win32
         {
             _key.DeleteValue(name, throwOnMissingValue);
         }
-
-        public void Dispose()
-        {
-            _key.Close();
-        }
     }
 
     public class RegistryWrap : IRegistry
