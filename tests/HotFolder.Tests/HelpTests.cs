@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using HotFolder.ErrorHandling;
-using HotFolder.Factories;
 using HotFolder.Wrapper;
 using Xunit;
 
@@ -26,17 +24,6 @@ namespace HotFolder.Tests
             public override bool FileAssocHasOpen(string fileAssoc)
             {
                 return HasOpen && fileAssoc == ".pdf";
-            }
-        }
-
-        private class FailingProcessFactory : ProcessWrapperFactory
-        {
-            public ProcessStartInfo StartInfo { get; private set; }
-
-            public override ProcessWrapper BuildProcessWrapper(ProcessStartInfo startInfo)
-            {
-                StartInfo = startInfo;
-                throw new Win32Exception(2);
             }
         }
 

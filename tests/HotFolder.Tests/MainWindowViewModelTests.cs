@@ -1,29 +1,15 @@
 using System;
 using System.ComponentModel;
-using System.Diagnostics;
 using System.IO;
 using System.Threading;
-using HotFolder.Factories;
 using HotFolder.Settings;
 using HotFolder.ViewModels;
-using HotFolder.Wrapper;
 using Xunit;
 
 namespace HotFolder.Tests
 {
     public class MainWindowViewModelTests
     {
-        private class RecordingProcessFactory : ProcessWrapperFactory
-        {
-            public ProcessStartInfo StartInfo { get; private set; }
-
-            public override ProcessWrapper BuildProcessWrapper(ProcessStartInfo startInfo)
-            {
-                StartInfo = startInfo;
-                throw new Win32Exception(2);
-            }
-        }
-
         private static Settings.Settings SettingsWith(params HotFolderConfig[] configs)
         {
             var settings = new Settings.Settings(null);
@@ -47,7 +33,7 @@ namespace HotFolder.Tests
                 Assert.Equal("PDFCreator", viewModel.HotFolders[0].Printer.PdfCreatorPrinter);
                 Assert.Equal("Manual", viewModel.HotFolders[1].Printer.PdfCreatorPrinter);
 
-                var processFactory = new RecordingProcessFactory();
+                var processFactory = new FailingProcessFactory();
                 viewModel.HotFolders[1].Printer.ProcessWrapperFactory = processFactory;
                 Assert.Throws<Win32Exception>(() => viewModel.HotFolders[1].Printer.PrintFile("letter.txt"));
                 Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PDFCreator.exe"), processFactory.StartInfo.FileName);
