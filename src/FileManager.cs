@@ -66,9 +66,10 @@ namespace HotFolder
             {
                 _logger.Trace("Moving file {0} to {1}.", filePath, destinationDirectory);
 
-                // Assumes filePath starts with the hot folder path plus one separator; for
-                // "C:\\hot\\a\\b.doc" under "C:\\hot" this gives "a".
-                var subPath = _path.GetDirectoryName(filePath.Substring(_hotFolderPath.Length + 1));
+                // Assumes filePath starts with the hot folder path plus one separator, which a
+                // root such as "C:\\" already ends with; for "C:\\hot\\a\\b.doc" under "C:\\hot"
+                // this gives "a".
+                var subPath = _path.GetDirectoryName(filePath.Substring(_hotFolderPath.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length + 1));
                 var fileName = _path.GetFileName(filePath);
                 var directory = _path.Combine(destinationDirectory, subPath);
 

@@ -31,6 +31,7 @@ namespace HotFolder
 			private void menuItemExit_Click(object sender, EventArgs e)
 			{
 				_window.Close();
+				_notifyIcon.Dispose();
 			}
 
 			void menuItemStart_Click(object sender, EventArgs e)

@@ -333,6 +333,7 @@ namespace HotFolder
                     return printers;
                 }
                 lastWin32Error = Marshal.GetLastWin32Error();
+                Marshal.FreeHGlobal(pAddr);
             }
 
             throw new Win32Exception(lastWin32Error);

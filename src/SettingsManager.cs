@@ -137,6 +137,7 @@ namespace HotFolder
             if (key != null)
             {
                 key.DeleteValue("HotFolder", false);
+                key.Close();
             }
         }
 
@@ -151,6 +152,7 @@ namespace HotFolder
             {
                 // The -autoStart argument marks a launch made at logon.
                 key.SetValue("HotFolder", exePath + " -autoStart");
+                key.Close();
             }
         }
 

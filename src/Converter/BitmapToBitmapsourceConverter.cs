@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Interop;
@@ -7,6 +8,9 @@ using System.Windows.Media.Imaging;
 
 namespace HotFolder.Converter {
 	public class BitmapToBitmapsourceConverter : IValueConverter {
+		[DllImport("gdi32.dll")]
+		private static extern bool DeleteObject(IntPtr hObject);
+
 		#region IValueConverter Members
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture) {
 			// Only System.Drawing.Bitmap is accepted; any other value, including null, throws
@@ -16,8 +20,11 @@ namespace HotFolder.Converter {
 			{
 				throw new NotSupportedException();
 			}
-			// GetHbitmap creates a GDI bitmap handle from which the WPF BitmapSource is built.
-			BitmapSource bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+			// GetHbitmap creates a GDI bitmap handle from which the WPF BitmapSource is built; the
+			// source holds its own copy, so the handle is deleted afterwards.
+			IntPtr hBitmap = bitmap.GetHbitmap();
+			BitmapSource bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+			DeleteObject(hBitmap);
 			return bitmapSource;
 		}
 

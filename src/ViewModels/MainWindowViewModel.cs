@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
+using System.Threading;
 using System.Windows.Threading;
 using HotFolder.Annotations;
 using HotFolder.ErrorHandling;
@@ -105,7 +106,8 @@ namespace HotFolder.ViewModels
         /// </summary>
         public void HotFolderObserver_PrintCompleted(object sender, PrintCompletedEventArgs data)
         {
-            TotalFilesPrinted++;
+            Interlocked.Increment(ref _totalFilesPrinted);
+            OnPropertyChanged("TotalFilesPrinted");
             // WPF only lets a bound collection change on its dispatcher thread, so the insert is
             // marshalled. Invoke is synchronous, which blocks the caller until the UI thread has
             // inserted the item. Index 0 keeps the newest file at the top.
@@ -134,6 +136,8 @@ namespace HotFolder.ViewModels
             catch (System.IO.DirectoryNotFoundException e)
             {
                 _logger.Warn("Failed to start a HotFolder!");
+                // The folders started before the failing one are stopped again.
+                StopHotFolderExecute(null);
                 var errorCodeInterpreter = new ErrorCodeInterpreter(TranslationUtil);
                 // If a folder's directory is missing, IsRunning stays false and the message goes
                 // to the view through ShowMessageDialogAction. That action must also be assigned.

@@ -59,5 +59,6 @@ namespace SystemInterface.Microsoft.Win32
         IRegistryKey OpenSubKey(string name, bool writable);
         void SetValue(string name, object value);
         void DeleteValue(string name, bool throwOnMissingValue);
+        void Close();
     }
 }

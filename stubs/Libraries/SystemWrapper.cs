@@ -168,6 +168,11 @@ namespace SystemWrapper.Microsoft.Win32
         {
             _key.DeleteValue(name, throwOnMissingValue);
         }
+
+        public void Close()
+        {
+            _key.Close();
+        }
     }
 
     public class RegistryWrap : IRegistry

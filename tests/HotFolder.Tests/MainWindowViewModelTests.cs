@@ -74,12 +74,20 @@ namespace HotFolder.Tests
             {
                 string message = null;
                 var viewModel = new MainWindowViewModel { ShowMessageDialogAction = m => message = m };
-                viewModel.InitHotFolders(SettingsWith(new HotFolderConfig { Name = "Scans", HotFolderPath = Path.Combine(setup.Root, "Missing"), DestinationPath = setup.Folder("Done") }));
+                var hotFolder = setup.Folder("Hot");
+                viewModel.InitHotFolders(SettingsWith(
+                    new HotFolderConfig { Name = "Ready", HotFolderPath = hotFolder, DestinationPath = setup.Folder("Done"), UseUnprintableFolder = true, UnprintableFilesPath = setup.Folder("Unprintable") },
+                    new HotFolderConfig { Name = "Scans", HotFolderPath = Path.Combine(setup.Root, "Missing"), DestinationPath = setup.Folder("Done") }));
+                viewModel.HotFolders[0].Printer.PrintTimeout = TimeSpan.FromSeconds(1);
 
                 viewModel.StartHotFolderCommand.Execute(null);
 
                 Assert.False(viewModel.IsRunning);
                 Assert.Equal("The HotFolderPath for Scans is not valid." + Environment.NewLine, message);
+                // The folder started before the failing one is stopped again.
+                File.WriteAllText(Path.Combine(hotFolder, "after-failed-start.xyz"), "");
+                Thread.Sleep(3000);
+                Assert.True(File.Exists(Path.Combine(hotFolder, "after-failed-start.xyz")));
             }
         }
     }

@@ -51,7 +51,7 @@ namespace HotFolder.Tests
         public void SavingSetsTheRunValueAndTheDesktopIni()
         {
             using (var setup = new PdfCreatorSetup())
-            using (var runKey = Registry.CurrentUser.CreateSubKey(RunKey))
+            using (Registry.CurrentUser.CreateSubKey(RunKey))
             {
                 var settingsManager = NewSettingsManager();
                 var hotFolder = setup.Folder("Hot");
@@ -61,7 +61,7 @@ namespace HotFolder.Tests
                 settingsManager.SaveSettings(settings);
 
                 var exePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HotFolder.exe");
-                Assert.Equal(exePath + " -autoStart", runKey.GetValue("HotFolder"));
+                Assert.Equal(exePath + " -autoStart", Registry.GetValue(@"HKEY_CURRENT_USER\" + RunKey, "HotFolder", null));
                 Assert.Contains("IconFile=" + exePath, File.ReadAllLines(Path.Combine(hotFolder, "desktop.ini")));
 
                 settings = settingsManager.Settings.Copy();
@@ -69,7 +69,7 @@ namespace HotFolder.Tests
                 settings.HotFolderConfigs.Clear();
                 settingsManager.SaveSettings(settings);
 
-                Assert.Null(runKey.GetValue("HotFolder"));
+                Assert.Null(Registry.GetValue(@"HKEY_CURRENT_USER\" + RunKey, "HotFolder", null));
                 Assert.False(File.Exists(Path.Combine(hotFolder, "desktop.ini")));
             }
         }
