@@ -104,7 +104,7 @@ namespace HotFolder.ViewModels
         /// <summary>
         /// Raised by each PdfPrinter, possibly off the UI thread.
         /// </summary>
-        public void HotFolderObserver_PrintCompleted(object sender, PrintCompletedEventArgs data)
+        public void PdfPrinter_PrintCompleted(object sender, PrintCompletedEventArgs data)
         {
             Interlocked.Increment(ref _totalFilesPrinted);
             OnPropertyChanged("TotalFilesPrinted");
@@ -201,7 +201,7 @@ namespace HotFolder.ViewModels
                 hotFolderObserver.Name = hotFolderConfig.Name;
 
                 var pdfPrinter = new PdfPrinter(pdfCreatorPath, hotFolderConfig.Name);
-                pdfPrinter.PrintCompleted += HotFolderObserver_PrintCompleted;
+                pdfPrinter.PrintCompleted += PdfPrinter_PrintCompleted;
                 // The custom printer is used only when UseCustomPrinter is set. Otherwise the
                 // general default applies.
                 pdfPrinter.PdfCreatorPrinter = hotFolderConfig.UseCustomPrinter
