@@ -89,11 +89,11 @@ namespace HotFolder {
 			if (currentPath == null) {
 				return "";
 			}
-            foreach(string helpFilePath in searchedFolders) {
-				string fullHelpFilePath = IOPath.GetFullPath(IOPath.Combine(currentPath, helpFilePath));
-				string fullHelpFileName = IOPath.Combine(fullHelpFilePath, "HotFolder_UserGuide.pdf");
+            foreach(string helpFolder in searchedFolders) {
+				string fullHelpFolderPath = IOPath.GetFullPath(IOPath.Combine(currentPath, helpFolder));
+				string fullHelpFileName = IOPath.Combine(fullHelpFolderPath, "HotFolder_UserGuide.pdf");
 				
-				if (Directory.Exists(fullHelpFilePath) && File.Exists(fullHelpFileName)) {
+				if (Directory.Exists(fullHelpFolderPath) && File.Exists(fullHelpFileName)) {
 					return fullHelpFileName;
 				}
 			}

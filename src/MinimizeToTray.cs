@@ -21,11 +21,11 @@ namespace HotFolder
 			private ContextMenu _contextMenu;
 			private NotifyIcon _notifyIcon;
 
-			public MinimizeToTrayInstance(MainWindow window, bool balloon)
+			public MinimizeToTrayInstance(MainWindow window, bool balloonShown)
 			{
 				_window = window;
 				_window.StateChanged += HandleStateChanged;
-				_balloonShown = balloon;
+				_balloonShown = balloonShown;
 			}
 
 			private void menuItemExit_Click(object sender, EventArgs e)

@@ -272,10 +272,10 @@ namespace HotFolder
 
         public virtual ICollection<string> GetPDFCreatorPrinters()
         {
-            var pdfCreatorPrinters = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_LOCAL);
+            var localPrinters = EnumPrinters(PrinterEnumFlags.PRINTER_ENUM_LOCAL);
             var printers = new List<string>();
 
-            foreach (var printerInfo2 in pdfCreatorPrinters)
+            foreach (var printerInfo2 in localPrinters)
             {
                 // Matching is by driver name, so renamed printers using this driver are still
                 // listed.

@@ -11,10 +11,10 @@ namespace HotFolder.Windows
         /// </summary>
         protected void ShowHelp()
         {
-            var helpWindow = new Help();
+            var help = new Help();
             try
             {
-                helpWindow.Show();
+                help.Show();
             }
             catch (Exception ex)
             {
