@@ -106,7 +106,7 @@ namespace HotFolder {
 			var logLevel = LogLevel.FromOrdinal((int) loggingLevel);
 			// Trace adds process, thread and thread name to each line; other levels use the
 			// shorter layout.
-			_fileTarget.Layout = (int) loggingLevel <= 0 ? TraceLogLayout : ShortLogLayout;
+			_fileTarget.Layout = loggingLevel <= LoggingLevel.Trace ? TraceLogLayout : ShortLogLayout;
 
 			if (logLevel != LogLevel.Off) {
 				EnableLogging(logLevel);

@@ -121,8 +121,7 @@ namespace HotFolder.Settings
 
             for (int i = 0; i < HotFolderConfigs.Count; i++)
             {
-                var h = HotFolderConfigs[i];
-                h.StoreValues(data, path + "HotFolderConfigs\\" + i + "\\");
+                HotFolderConfigs[i].StoreValues(data, path + "HotFolderConfigs\\" + i + "\\");
             }
 
             // The count is written after the entries; ReadValues reads exactly this many indexes,
@@ -154,7 +153,7 @@ namespace HotFolder.Settings
                 return false;
             var s = o as Settings;
 
-            if (!GeneralSettings.Equals((object)s.GeneralSettings))
+            if (!GeneralSettings.Equals(s.GeneralSettings))
                 return false;
 
             if (HotFolderConfigs.Count != s.HotFolderConfigs.Count)
